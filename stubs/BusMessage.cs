@@ -1,0 +1,9 @@
+// Stand-in for the host platform's bus message.
+namespace NovelBase
+{
+    public class BusMessage
+    {
+        public string sMessageID;
+        public byte[] pData;
+    }
+}
