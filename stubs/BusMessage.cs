@@ -5,5 +5,6 @@ namespace NovelBase
     {
         public string sMessageID;
         public byte[] pData;
+        public string sSenderName;
     }
 }

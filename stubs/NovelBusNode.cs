@@ -107,7 +107,7 @@ namespace NovelBusNodeCS
                     if (!node.subscribed.Contains(messageId))
                         continue;
                 }
-                node.onReceiveMessage(node, new BusMessage { sMessageID = messageId, pData = data });
+                node.onReceiveMessage(node, new BusMessage { sMessageID = messageId, pData = data, sSenderName = senderName });
                 count++;
             }
             return count;
