@@ -208,8 +208,6 @@ namespace NovelPPMInitControl
                             else if (commonStateChg.NCurrState == 2 || commonStateChg.NCurrState == 4 ||
                                 commonStateChg.NCurrState == 7 || commonStateChg.NCurrState==10)
                             {
-                                // State 10 matches none of the assignments below, so its command
-                                // carries NCurrState at the protobuf default of zero.
                                 Thread td2 = new Thread(() =>
                                 {
                                     var commonStateMsg = new PPMTurntoPanelInfo();
@@ -219,6 +217,8 @@ namespace NovelPPMInitControl
                                         commonStateMsg.NCurrState = 4;
                                     else if (commonStateChg.NCurrState == 2)
                                         commonStateMsg.NCurrState = 2;
+                                    else if (commonStateChg.NCurrState == 10)
+                                        commonStateMsg.NCurrState = 10;
 
                                     commonStateMsg.NCmdUID = GenerateNCmdUID();
                                     commonStateMsg.TurntoMsg = "成功";
