@@ -47,7 +47,7 @@ namespace NovelPPMInitControl
             ModuleControlPanel = new System.Windows.Controls.Control();
         }
 
-        bool _IsPeplyMsg = false;
+        bool _IsReplyMsg = false;
         bool _InitBoxMsg = false;
         public override void OnRegistResult(INovelBusNode busNode, bool bSuccess, string strErrorInfo)
         {
@@ -156,7 +156,7 @@ namespace NovelPPMInitControl
                             // Set for any server state in the share info, including states with no
                             // branch above. It stays unset when the handshake fails or the share
                             // info is null.
-                            _IsPeplyMsg = true;//收到收告知了    
+                            _IsReplyMsg = true;//收到收告知了    
                         }
 
                     }
@@ -188,7 +188,7 @@ namespace NovelPPMInitControl
                     {
                         // State changes are acted on only after a handshake reply that succeeded
                         // and carried share info.
-                        if (_IsPeplyMsg)
+                        if (_IsReplyMsg)
                         {
                             CommonStateChg commonStateChg = CommonStateChg.Parser.ParseFrom(busMessage.pData);
 
