@@ -66,7 +66,7 @@ namespace NovelPPMInitControl
                 msgSubList.Add("OtherBusNodeUnregist");
                 msgSubList.Add("UnregistFromSystemBus");
 
-                int rv = ((NovelBusNode)BusNode).SubscribeMessage(msgSubList);
+                ((NovelBusNode)BusNode).SubscribeMessage(msgSubList);
             }
         }
         /// <summary>
